@@ -40,7 +40,7 @@ namespace BlackEdgeToWhite
             BitmapData bmpData = mbmp.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             int stride = bmpData.Stride; // 扫描一行像素所占字节数
             IntPtr Scan0 = bmpData.Scan0;
-            int ptrbs = (h * stride) - 1; // 全部字节数
+            int ptrbs = h * stride; // 全部字节数
             // 定义与行数相同的byte数组
             byte[] data = new byte[ptrbs + 1];
             // All four scans read this buffer before any pixel is painted, so whitening from one
