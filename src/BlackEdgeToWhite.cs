@@ -46,12 +46,12 @@ namespace BlackEdgeToWhite
             // All four scans read this buffer before any pixel is painted, so whitening from one
             // side never affects detection from another.
             Marshal.Copy(Scan0, data, 0, ptrbs);
-            for (long x = 0, xmax = w - 1; x <= xmax; x++)
+            for (long x = 0; x < w; x++)
             {
                 // mc is never reset, so the six lighter pixels (gray above zddat, on a 0..255
                 // scale) need not be adjacent.
                 int mc = 0;
-                for (long y = 0, ymax = h - 1; y <= ymax; y++)
+                for (long y = 0; y < h; y++)
                 {
                     int b = data[(int)(y * stride + x * 3)];
                     int g = data[(int)(y * stride + x * 3 + 1)];
@@ -95,10 +95,10 @@ namespace BlackEdgeToWhite
             }
 
             // *左***************************************************
-            for (long y = 0, ymax = h - 1; y <= ymax; y++)
+            for (long y = 0; y < h; y++)
             {
                 int mc = 0;
-                for (long x = 0, xmax = w - 1; x <= xmax; x++)
+                for (long x = 0; x < w; x++)
                 {
                     int b = data[(int)(y * stride + x * 3)];
                     int g = data[(int)(y * stride + x * 3 + 1)];
@@ -135,7 +135,7 @@ namespace BlackEdgeToWhite
             }
 
             // *下***************************************************
-            for (long x = 0, xmax = w - 1; x <= xmax; x++)
+            for (long x = 0; x < w; x++)
             {
                 int mc = 0;
                 for (long y = h - 1; y >= 0; y--)
@@ -176,7 +176,7 @@ namespace BlackEdgeToWhite
             }
 
             // *右***************************************************
-            for (long y = 0, ymax = h - 1; y <= ymax; y++)
+            for (long y = 0; y < h; y++)
             {
                 int mc = 0;
                 for (long x = w - 1; x >= 0; x--)
@@ -217,17 +217,17 @@ namespace BlackEdgeToWhite
 
 
             // *取得横纵坐标*************************************
-            for (long a = 0, amax = (long)System.Math.Round(ilisti / 3.0 - 1.0); a <= amax; a++)
+            for (long a = 0; a < ilisti / 3; a++)
             {
-                // ilisti is always a multiple of 3, so amax is exactly the index of the last
-                // triple.
+                // ilisti is always a multiple of 3, so ilisti / 3 is exactly the number of
+                // triples.
                 int iputw = ilist[a * 3];
                 int iputh = ilist[a * 3 + 1];
                 int iputfx = ilist[a * 3 + 2];
 
                 if (iputfx == 0)
                 {
-                    for (long wn = 0, wmax = iputw - 1; wn <= wmax; wn++)
+                    for (long wn = 0; wn < iputw; wn++)
                     {
                         data[(int)(wn * stride + iputh * 3)] = 0xFF;
                         data[(int)(wn * stride + iputh * 3 + 1)] = 0xFF;
@@ -236,7 +236,7 @@ namespace BlackEdgeToWhite
                 }
                 else if (iputfx == 1)
                 {
-                    for (long wn = 0, wmax = iputw - 1; wn <= wmax; wn++)
+                    for (long wn = 0; wn < iputw; wn++)
                     {
                         data[(int)(iputh * stride + wn * 3)] = 0xFF;
                         data[(int)(iputh * stride + wn * 3 + 1)] = 0xFF;
@@ -245,11 +245,10 @@ namespace BlackEdgeToWhite
                 }
                 else if (iputfx == 2)
                 {
-                    long hmax = h - 1;
                     // Bottom and right fills run from the far edge back to the limit. A limit at
                     // or past the edge paints nothing, as does a negative limit for top and left,
                     // which covers very small images.
-                    for (long hn = hmax, hmin = iputw; hn >= hmin; hn--)
+                    for (long hn = h - 1; hn >= iputw; hn--)
                     {
                         data[(int)(hn * stride + iputh * 3)] = 0xFF;
                         data[(int)(hn * stride + iputh * 3 + 1)] = 0xFF;
@@ -258,8 +257,7 @@ namespace BlackEdgeToWhite
                 }
                 else if (iputfx == 3)
                 {
-                    long wmax = w - 1;
-                    for (long wn = wmax, wmin = iputw; wn >= wmin; wn--)
+                    for (long wn = w - 1; wn >= iputw; wn--)
                     {
                         data[(int)(iputh * stride + wn * 3)] = 0xFF;
                         data[(int)(iputh * stride + wn * 3 + 1)] = 0xFF;
