@@ -42,7 +42,7 @@ namespace BlackEdgeToWhite
             IntPtr Scan0 = bmpData.Scan0;
             int ptrbs = h * stride; // 全部字节数
             // 定义与行数相同的byte数组
-            byte[] data = new byte[ptrbs + 1];
+            byte[] data = new byte[ptrbs];
             // All four scans read this buffer before any pixel is painted, so whitening from one
             // side never affects detection from another.
             Marshal.Copy(Scan0, data, 0, ptrbs);
